@@ -1,0 +1,9 @@
+using Entities.SAINTEntities;
+
+namespace Repository.SACONFRepository
+{
+    public interface ISACONFRepository
+    {
+        Task<SACONFEntity> GetConfiguration();
+    }
+}

@@ -1,0 +1,9 @@
+using Entities.SAINTEntities;
+
+namespace Repository.SAESTARepository
+{
+    public interface ISAESTARepository
+    {
+        SAESTAEntity GetByCodEsta(string codEsta);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Repository.SBBANCRepository
+{
+    public class SBBANCRepository : ISBBANCRepository
+    {
+    }
+}

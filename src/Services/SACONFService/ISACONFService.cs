@@ -1,0 +1,9 @@
+
+namespace Services.SACONFService
+{
+    public interface ISACONFService
+    {
+        Task<decimal> GetCurrentExchangedRate();
+        Task<bool> GetOperationTypeAreRequieredValue();
+    }
+}

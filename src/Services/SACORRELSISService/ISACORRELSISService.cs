@@ -1,0 +1,9 @@
+
+namespace Services.SACORRELSISService
+{
+    public interface ISACORRELSISService
+    {
+        Task<string> GetCurrentCorrel(string fieldName);
+        Task<string> GetNextCorrel(string fieldName);
+    }
+}

@@ -1,0 +1,8 @@
+
+namespace Services.SAESTAService
+{
+    public interface ISAESTAService
+    {
+        string GetCurrentCodEsta();
+    }
+}
