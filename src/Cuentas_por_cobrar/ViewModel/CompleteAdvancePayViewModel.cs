@@ -1,5 +1,4 @@
 using Autofac;
-using Cuentas_por_cobrar.Cache;
 using Cuentas_por_cobrar.NavigationService;
 using Cuentas_por_cobrar.ViewModel.Search;
 using Entities.APPDtos;
@@ -17,7 +16,6 @@ using Services.SAOPERService;
 using Services.SAVENDService;
 using Services.SBCTASService;
 using Services.SSUSRSService;
-using Services.SysproCompanyService;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -25,7 +23,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Windows.Input;
 using static Cuentas_por_cobrar.ViewModel.CompleteAdvancePayViewModel;
-using static Cuentas_por_cobrar.ViewModel.RegisterAdvanceViewModel;
 
 namespace Cuentas_por_cobrar.ViewModel
 {

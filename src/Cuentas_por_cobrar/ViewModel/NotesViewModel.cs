@@ -2,20 +2,10 @@ using Entities.APPDtos.CXC;
 using Services.SAACXCService;
 using System.Windows.Forms;
 using Autofac;
-using Cuentas_por_cobrar.DataAccess.ContextFactory;
-using Cuentas_por_cobrar.Repository;
-using Entities.AutofacModels;
-using Cuentas_por_cobrar.UnitOfWork;
-using FastReport.Data;
 using FastReport;
 using Cuentas_por_cobrar.NavigationService;
-using Cuentas_por_cobrar.Report;
 using Utilities;
 using Services.SACONFService;
-using Services.SACIAService;
-using Services.SAPRVService;
-using Services.ImagesFilesService;
-using Enums;
 
 namespace Cuentas_por_cobrar.ViewModel
 {

@@ -3,30 +3,18 @@ using Entities.APPDtos.CXC;
 using Services.SAACXCService;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Enums;
 using Autofac;
-using Cuentas_por_cobrar.DataAccess.ContextFactory;
-using Cuentas_por_cobrar.Repository;
-using Entities.AutofacModels;
-using Cuentas_por_cobrar.UnitOfWork;
-using FastReport.Data;
 using FastReport;
 using Cuentas_por_cobrar.NavigationService;
-using Entities.Configuracion;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cuentas_por_cobrar.View;
 using System.Collections.ObjectModel;
-using Cuentas_por_cobrar.Report;
 using Utilities;
-using FastReport.Export.PdfSimple;
 using Entities.APPDtos;
-using Cuentas_por_cobrar.Properties;
 using Services.SACONFService;
 using Services.ReportService;
-using Services.SAPRVService;
-using Services.ImagesFilesService;
 
 namespace Cuentas_por_cobrar.ViewModel
 {

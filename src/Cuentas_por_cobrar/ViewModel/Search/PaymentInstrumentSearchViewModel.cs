@@ -149,7 +149,7 @@ namespace Cuentas_por_cobrar.ViewModel.Search
         }
         #endregion
 
-        public async Task<bool> Initialize(int? instrumentTypeIndex)
+        public async Task<bool> Initialize(int? instrumentTypeIndex = null)
         {
             if (instrumentTypeIndex.HasValue)
             {

@@ -1,0 +1,10 @@
+namespace Cuentas_por_cobrar.View
+{
+    public partial class DocumentDetailView : ControlBarWindow
+    {
+        public DocumentDetailView()
+        {
+            InitializeComponent();
+        }
+    }
+}
