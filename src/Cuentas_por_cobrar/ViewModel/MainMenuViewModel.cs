@@ -141,9 +141,9 @@ namespace Cuentas_por_cobrar.ViewModel
                     switch (SelectedDocument.TipoDoc)
                     {
                         case "10": tipoDoc = "FAC"; break;
-                        case "20": tipoDoc = "RET"; break;
+                        case "20": tipoDoc = "N/D"; break;
                         case "21": tipoDoc = "N/D"; break;
-                        case "30": tipoDoc = "N/C"; break;
+                        case "31": tipoDoc = "N/C"; break;
                         case "41": tipoDoc = "PAG"; break;
                         case "60": tipoDoc = "GIR"; break;
                         case "70": tipoDoc = "CUO"; break;

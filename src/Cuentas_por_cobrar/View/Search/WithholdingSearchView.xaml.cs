@@ -75,10 +75,7 @@ namespace Cuentas_por_cobrar.View.Search
                 var current = Keyboard.FocusedElement as FrameworkElement;
                 if (current?.Name == "dgPaymentInstruments" || current?.GetType().Name == "DataGridCell")
                 {
-                    if (btnSelect.Command.CanExecute(null))
-                    {
-                        btnSelect.Command.Execute(null);
-                    }
+                    btnSelect_Click(btnSelect, e);
                 }
 
                 else if (current != null)
