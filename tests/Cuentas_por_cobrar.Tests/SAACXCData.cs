@@ -16,12 +16,12 @@ namespace Cuentas_por_cobrar.Tests
 
         public SAACXCData()
         {
-            Db.Add(new SACONFEntity { CodSucu = "00000", Descrip = "Empresa", Factor = 40m },
+            Db.Add(new SACONFEntity { CodSucu = "00000", Factor = 40m },
                    new SACLIEEntity { CodClie = "C1", Descrip = "Cliente", Activo = 1, EsCredito = 1 },
                    new SBCTASEntity { CodCta = "0102", Descripcion = "Banco", SaldoAct = 1000m },
-                   new SACORRELSISEntity { CodSucu = "00000", FieldName = "PrxNotaCr", ValueInt = 1, LenCorrel = 4 },
-                   new SACORRELSISEntity { CodSucu = "00000", FieldName = "PrxNotaDb", ValueInt = 1, LenCorrel = 4 },
-                   new SACORRELSISEntity { CodSucu = "00000", FieldName = "PrxFact", ValueInt = 1, LenCorrel = 4 });
+                   new SACORRELSISEntity { FieldName = "PrxNotaCr", ValueInt = 1, LenCorrel = 4 },
+                   new SACORRELSISEntity { FieldName = "PrxNotaDb", ValueInt = 1, LenCorrel = 4 },
+                   new SACORRELSISEntity { FieldName = "PrxFact", ValueInt = 1, LenCorrel = 4 });
             Service = new SAACXCService(new SAACXCRepository(Db.Factory, new BankRepository()));
         }
 

@@ -24,7 +24,7 @@ namespace Cuentas_por_cobrar.Tests
         public async Task Conf_GivesTheRateAndWhetherOperationTypeIsRequired()
         {
             using var db = new TestDatabase();
-            db.Add(new SACONFEntity { CodSucu = "00000", Descrip = "Empresa", Factor = 36.5m, ObliOper = 1 });
+            db.Add(new SACONFEntity { CodSucu = "00000", Factor = 36.5m, ObliOper = 1 });
             var service = new SACONFService(new SACONFRepository(db.Factory));
 
             Assert.Equal(36.5m, await service.GetCurrentExchangedRate());
@@ -35,7 +35,7 @@ namespace Cuentas_por_cobrar.Tests
         public async Task Correlatives_CurrentDoesNotTake_NextTakesAndIncrements()
         {
             using var db = new TestDatabase();
-            db.Add(new SACORRELSISEntity { CodSucu = "00000", FieldName = "PrxRecibo", Prefijo = "R", ValueInt = 42, LenCorrel = 6 });
+            db.Add(new SACORRELSISEntity { FieldName = "PrxRecibo", Prefijo = "R", ValueInt = 42, LenCorrel = 6 });
             var service = new SACORRELSISService(new SACORRELSISRepository(db.Factory));
 
             Assert.Equal("R000042", await service.GetCurrentCorrel("PrxRecibo"));

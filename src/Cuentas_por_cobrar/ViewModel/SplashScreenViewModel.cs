@@ -8,15 +8,8 @@ namespace Cuentas_por_cobrar.ViewModel
     /// </summary>
     public class SplashScreenViewModel : ViewModelBase
     {
-        private string _statusMessage = "Conectando con la base de datos...";
         private readonly IDatabaseService _databaseService;
         private readonly INavigationService _navigationService;
-
-        public string StatusMessage
-        {
-            get { return _statusMessage; }
-            set { _statusMessage = value; OnPropertyChanged(nameof(StatusMessage)); }
-        }
 
         public SplashScreenViewModel(IDatabaseService databaseService, INavigationService navigationService)
         {

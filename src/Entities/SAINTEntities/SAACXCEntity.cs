@@ -7,7 +7,6 @@ namespace Entities.SAINTEntities
         public string CodClie { get; set; }
         public DateTime FechaI { get; set; }
         public DateTime FechaE { get; set; }
-        public DateTime? FechaV { get; set; }
         public string CodEsta { get; set; }
         public string CodUsua { get; set; }
         public string CodOper { get; set; }
@@ -31,7 +30,6 @@ namespace Entities.SAINTEntities
         public string Notas10 { get; set; }
         public decimal Monto { get; set; }
         public decimal MontoNeto { get; set; }
-        public decimal MtoTax { get; set; }
         public decimal RetenIVA { get; set; }
         public decimal Saldo { get; set; }
         public decimal BaseImpo { get; set; }

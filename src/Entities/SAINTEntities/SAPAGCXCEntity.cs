@@ -18,7 +18,6 @@ namespace Entities.SAINTEntities
         public string CodRete { get; set; }
         public decimal BaseImpo { get; set; }
         public decimal TExento { get; set; }
-        public decimal MtoTax { get; set; }
         public decimal RetenIVA { get; set; }
     }
 }

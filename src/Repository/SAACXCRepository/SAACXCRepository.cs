@@ -179,7 +179,6 @@ namespace Repository.SAACXCRepository
             {
                 NroUnico = invoice.NroUnico,
                 NumeroD = invoice.NumeroD,
-                CodClie = invoice.CodClie,
                 FechaE = invoice.FechaE,
                 Document = invoice.Document,
                 Monto = invoice.Monto,
@@ -405,8 +404,6 @@ namespace Repository.SAACXCRepository
                 Numero = Prefix(e.TipoCxc) + e.NumeroD,
                 FechaE = e.FechaE,
                 Document = e.Document,
-                Monto = e.Monto,
-                MontoMEx = e.MontoMEx,
                 Saldo = e.Saldo,
                 SaldoMEx = e.SaldoMEx
             }).ToList();

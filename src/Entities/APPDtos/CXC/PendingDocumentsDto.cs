@@ -9,8 +9,6 @@ namespace Entities.APPDtos.CXC
         public string Numero { get; set; }
         public DateTime FechaE { get; set; }
         public string Document { get; set; }
-        public decimal Monto { get; set; }
-        public decimal MontoMEx { get; set; }
         public decimal Saldo { get; set; }
         public decimal SaldoMEx { get; set; }
     }

@@ -7,7 +7,6 @@ namespace Entities.APPDtos.CXC.DocumentDetailed
     {
         public int NroUnico { get; set; }
         public string NumeroD { get; set; }
-        public string CodClie { get; set; }
         public DateTime FechaE { get; set; }
         public string Document { get; set; }
         public decimal Monto { get; set; }
