@@ -66,7 +66,7 @@ namespace Cuentas_por_cobrar.Tests
         }
 
         [Fact]
-        public async Task PriceRecalculation_DifferenceAtTheCurrentRate()
+        public async Task PriceRecalculation_ListsOnlyPositiveDifferencesAtTheCurrentRate()
         {
             using var data = new SAACXCData();
             data.Document("10", 100m, 20m, Day);
@@ -76,7 +76,7 @@ namespace Cuentas_por_cobrar.Tests
             var (invoices, success, _) = await data.Service.GetPriceRecalculation("C1");
 
             Assert.True(success);
-            Assert.Equal(new[] { 50m, -25m }, invoices.Select(e => e.Diferencia));
+            Assert.Equal(new[] { 50m }, invoices.Select(e => e.Diferencia));
             Assert.All(invoices, e => Assert.False(e.Actualizar));
         }
 

@@ -209,22 +209,23 @@ namespace Cuentas_por_cobrar.Tests
         }
 
         [Fact]
-        public async Task PriceRecalculation_RaisesInvoicesOldestFirstUpToTheirDifference_AndKeepsTheRest()
+        public async Task PriceRecalculation_RaisesOnlyTheMarkedInvoicesByTheirDifference()
         {
             using var data = new SAACXCData();
-            var first = data.Document("10", 100m, 40m, Day.AddDays(-2));
-            var second = data.Document("10", 100m, 45m, Day.AddDays(-1));
-            var negative = data.Document("10", 100m, 60m, Day);
+            var older = data.Document("10", 100m, 40m, Day.AddDays(-2));
+            var marked = data.Document("10", 100m, 45m, Day.AddDays(-1));
 
-            var (nroUnico, success, message) = await data.Service.RegisterPriceRecalculation(new OperationPriceRecalculationDto { CodClie = "C1", ExchangeRate = 50m, Amount = 2000m });
+            var (nroUnico, success, message) = await data.Service.RegisterPriceRecalculation(new OperationPriceRecalculationDto
+            {
+                CodClie = "C1", ExchangeRate = 50m, Amount = 500m, NroUnicos = new() { marked.NroUnico }
+            });
 
             Assert.True(success, message);
-            Assert.Equal(5000m, data.Read(first.NroUnico).Saldo);
-            Assert.Equal(5000m, data.Read(second.NroUnico).Saldo);
-            Assert.Equal(6000m, data.Read(negative.NroUnico).Saldo);
+            Assert.Equal(4000m, data.Read(older.NroUnico).Saldo);
+            Assert.Equal(5000m, data.Read(marked.NroUnico).Saldo);
             var note = data.Read(nroUnico);
-            Assert.Equal(("20", "0001", 2000m, 500m, 10m), (note.TipoCxc, note.NumeroD, note.Monto, note.Saldo, note.SaldoMEx));
-            Assert.Equal(4000m + 4500m + 6000m + 2000m, data.Client().Saldo);
+            Assert.Equal(("20", "0001", 500m, 0m), (note.TipoCxc, note.NumeroD, note.Monto, note.Saldo));
+            Assert.Equal(4000m + 4500m + 500m, data.Client().Saldo);
         }
 
         [Theory]

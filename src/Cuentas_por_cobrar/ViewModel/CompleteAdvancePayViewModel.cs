@@ -6,6 +6,7 @@ using Entities.APPDtos.CXC;
 using Entities.APPEntities;
 using Entities.SAINTEntities;
 using FastReport;
+using Services.CXCConfiguratorService;
 using Services.DatabaseService;
 using Services.ReportService;
 using Services.SAACXCService;
@@ -32,6 +33,7 @@ namespace Cuentas_por_cobrar.ViewModel
         private readonly ISACONFService _saconfService;
         private readonly INavigationService _navigationService;
         private readonly ISAACXCService _saacxcService;
+        private readonly ICXCConfiguratorService _cxcConfiguratorService;
         private readonly ISAESTAService _saestaService;
         private readonly ISSUSRSService _ssusrsService;
         private readonly ISACORRELSISService _sacorrelsisService;
@@ -276,6 +278,7 @@ namespace Cuentas_por_cobrar.ViewModel
             ISAESTAService saestaService,
             ISSUSRSService ssusrsService,
             ISAACXCService saacxcService,
+            ICXCConfiguratorService cxcConfiguratorService,
             ISBCTASService sbctasService,
             IDatabaseService databaseService, IReportService reportService)
         {
@@ -288,6 +291,7 @@ namespace Cuentas_por_cobrar.ViewModel
             _saestaService = saestaService;
             _ssusrsService = ssusrsService;
             _saacxcService = saacxcService;
+            _cxcConfiguratorService = cxcConfiguratorService;
             _sbctasService = sbctasService;
             _databaseService = databaseService;
             _reportService = reportService;
@@ -307,6 +311,26 @@ namespace Cuentas_por_cobrar.ViewModel
             NumeroD = await _sacorrelsisService.GetCurrentCorrel("PrxNotaCr");
             OperationTypeAreRequired = await _saconfService.GetOperationTypeAreRequieredValue();
             _codClie = codClie;
+
+            (CXCConfiguratorEntity? cxcConfiguration, bool success, string errorMessage) = await _cxcConfiguratorService.GetCurrentConfiguration();
+
+            if (!success)
+                return;
+
+            if (cxcConfiguration == null || !cxcConfiguration.RegisterInBank)
+            {
+                CodCta = null;
+                CanSelectBankAccount = false;
+                return;
+            }
+
+            if (cxcConfiguration.TakeAccountInTransaction)
+            {
+                CanSelectBankAccount = true;
+                return;
+            }
+
+            CodCta = cxcConfiguration.CodCta;
         }
 
         #endregion
@@ -443,7 +467,7 @@ namespace Cuentas_por_cobrar.ViewModel
                 CodEsta = _saestaService.GetCurrentCodEsta(),
                 CodOper = OperationType?.CodOper,
                 CodUsua = _ssusrsService.GetCurrentUser().CodUsua,
-                CodVend = Vendor.CodVend,
+                CodVend = Vendor?.CodVend,
                 DocumentDetail = DocumentDetail,
                 ExchangeRate = ActualExchangeRate,
                 OperationDate = OperationDate,

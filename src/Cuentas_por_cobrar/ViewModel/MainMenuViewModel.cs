@@ -145,6 +145,7 @@ namespace Cuentas_por_cobrar.ViewModel
                         case "21": tipoDoc = "N/D"; break;
                         case "31": tipoDoc = "N/C"; break;
                         case "41": tipoDoc = "PAG"; break;
+                        case "50": tipoDoc = "ADE"; break;
                         case "60": tipoDoc = "GIR"; break;
                         case "70": tipoDoc = "CUO"; break;
                         case "81": tipoDoc = "RET"; break;
@@ -397,7 +398,7 @@ namespace Cuentas_por_cobrar.ViewModel
 
         private bool CanExecuteReprintDocumentOnAccountStateCommand(object obj)
         {
-            return SelectedDocument != null;
+            return SelectedDocument != null && !SelectedDocument.EsDetalle;
         }
 
         private bool AreClientSelected(object obj)
@@ -531,6 +532,9 @@ namespace Cuentas_por_cobrar.ViewModel
                     break;
                 case "41":
                     documentName = "CXC_Comprobante_PAG";
+                    break;
+                case "50":
+                    documentName = "CXC_Comprobante_ANT";
                     break;
                 case "60":
                     documentName = "CXC_Comprobante_ND";
@@ -722,7 +726,8 @@ namespace Cuentas_por_cobrar.ViewModel
                 CodUsua = currentUser.CodUsua,
                 CodVend = currentUser.CodVend,
                 ExchangeRate = exchangeRate,
-                Amount = PriceRecalculation.Where(e => e.Actualizar == true).Sum(e => e.Diferencia) * exchangeRate
+                Amount = PriceRecalculation.Where(e => e.Actualizar == true).Sum(e => e.Diferencia) * exchangeRate,
+                NroUnicos = PriceRecalculation.Where(e => e.Actualizar == true).Select(e => e.NroUnico).ToList()
             };
             var resultRegistration = await _saacxcService.RegisterPriceRecalculation(operationPriceRecalculationDto);
             var nroUnico = resultRegistration.NroUnico;

@@ -110,9 +110,12 @@ namespace Repository.SAACXCRepository
         {
             using var context = _contextFactory();
             var rate = (await context.SACONF.FirstAsync()).Factor;
-            return await context.SAACXC
+            var invoices = await context.SAACXC
                 .Where(e => e.CodClie == codClie && e.TipoCxc == "10" && e.Saldo > 0 && e.SaldoMEx > 0)
                 .OrderBy(e => e.FechaE).ThenBy(e => e.NroUnico)
+                .ToListAsync();
+            return invoices
+                .Where(e => e.SaldoMEx * rate > e.Saldo)
                 .Select(e => new InvoicesPriceRecalculationDto
                 {
                     NroUnico = e.NroUnico,
@@ -122,7 +125,7 @@ namespace Repository.SAACXCRepository
                     SaldoMEx = e.SaldoMEx,
                     CurrentExchangeRate = rate
                 })
-                .ToListAsync();
+                .ToList();
         }
 
         public async Task<List<InvoicesToPayDto>> GetInvoicesToPayByCodClie(string codClie)
@@ -332,7 +335,7 @@ namespace Repository.SAACXCRepository
 
             var remaining = priceRecalculation.Amount;
             var invoices = await context.SAACXC
-                .Where(e => e.CodClie == priceRecalculation.CodClie && e.TipoCxc == "10" && e.Saldo > 0 && e.SaldoMEx > 0)
+                .Where(e => e.CodClie == priceRecalculation.CodClie && e.TipoCxc == "10" && e.Saldo > 0 && e.SaldoMEx > 0 && priceRecalculation.NroUnicos.Contains(e.NroUnico))
                 .OrderBy(e => e.FechaE).ThenBy(e => e.NroUnico)
                 .ToListAsync();
             foreach (var invoice in invoices.Where(e => e.SaldoMEx * rate > e.Saldo))

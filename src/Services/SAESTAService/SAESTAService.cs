@@ -12,11 +12,12 @@ namespace Services.SAESTAService
         }
 
         /// <summary>
-        /// The station whose code is this computer's name, else the name itself
+        /// The station whose code is this computer's name (its first 10 characters), else that code
         /// </summary>
         public string GetCurrentCodEsta()
         {
-            return _repository.GetByCodEsta(Environment.MachineName)?.CodEsta ?? Environment.MachineName;
+            var codEsta = Environment.MachineName.Length > 10 ? Environment.MachineName[..10] : Environment.MachineName;
+            return _repository.GetByCodEsta(codEsta)?.CodEsta ?? codEsta;
         }
     }
 }

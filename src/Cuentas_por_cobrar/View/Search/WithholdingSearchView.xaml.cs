@@ -73,7 +73,7 @@ namespace Cuentas_por_cobrar.View.Search
             if (e.Key == Key.Tab)
             {
                 var current = Keyboard.FocusedElement as FrameworkElement;
-                if (current?.Name == "dgPaymentInstruments" || current?.GetType().Name == "DataGridCell")
+                if (current?.Name == "dgWithholdings" || current?.GetType().Name == "DataGridCell")
                 {
                     btnSelect_Click(btnSelect, e);
                 }

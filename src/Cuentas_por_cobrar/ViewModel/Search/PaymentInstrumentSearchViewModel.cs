@@ -41,6 +41,7 @@ namespace Cuentas_por_cobrar.ViewModel.Search
             {
                 _selectedPaymentTypeIndex = value;
                 OnPropertyChanged(nameof(SelectedPaymentTypeIndex));
+                _currentPageIndex = 0;
                 SearchPaymentInstrumentsByFilter();
             }
         }

@@ -8,5 +8,6 @@ namespace Entities.APPDtos.CXC
         public string CodVend { get; set; }
         public decimal ExchangeRate { get; set; }
         public decimal Amount { get; set; }
+        public List<int> NroUnicos { get; set; } = new();
     }
 }
