@@ -224,7 +224,7 @@ namespace Cuentas_por_cobrar.Tests
             Assert.Equal(4000m, data.Read(older.NroUnico).Saldo);
             Assert.Equal(5000m, data.Read(marked.NroUnico).Saldo);
             var note = data.Read(nroUnico);
-            Assert.Equal(("20", "0001", 500m, 0m), (note.TipoCxc, note.NumeroD, note.Monto, note.Saldo));
+            Assert.Equal(("20", "0001", 500m, 0m, 10m, 0m), (note.TipoCxc, note.NumeroD, note.Monto, note.Saldo, note.MontoMEx, note.SaldoMEx));
             Assert.Equal(4000m + 4500m + 500m, data.Client().Saldo);
         }
 

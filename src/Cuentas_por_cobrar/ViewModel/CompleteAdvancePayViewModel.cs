@@ -315,7 +315,10 @@ namespace Cuentas_por_cobrar.ViewModel
             (CXCConfiguratorEntity? cxcConfiguration, bool success, string errorMessage) = await _cxcConfiguratorService.GetCurrentConfiguration();
 
             if (!success)
+            {
+                MessageBox.Show($"Error al cargar la configuración: {errorMessage}", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
+            }
 
             if (cxcConfiguration == null || !cxcConfiguration.RegisterInBank)
             {

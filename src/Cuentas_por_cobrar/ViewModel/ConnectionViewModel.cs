@@ -141,12 +141,15 @@ namespace Cuentas_por_cobrar.ViewModel
         #region métodos
         private void BuildConnectionString()
         {
-            ConnectionString = $"Data Source={ServerName};" +
-                               $"Initial Catalog={Database};" +
-                               $"Persist Security Info=True;" +
-                               $"User ID={Username};" +
-                               $"TrustServerCertificate=True;" +
-                               $"Password={Password};";
+            ConnectionString = new Microsoft.Data.SqlClient.SqlConnectionStringBuilder
+            {
+                DataSource = ServerName ?? string.Empty,
+                InitialCatalog = Database ?? string.Empty,
+                PersistSecurityInfo = true,
+                UserID = Username ?? string.Empty,
+                TrustServerCertificate = true,
+                Password = Password ?? string.Empty
+            }.ConnectionString;
         }
         #endregion
     }

@@ -267,8 +267,8 @@ namespace Cuentas_por_cobrar.ViewModel
                 var reportsRequested = new List<(string Name, bool PrintReport, int Index)>
                 {
                     ("CXC_Comprobante_NC", PrintVoucher, 0),
-                    ("CXC_Comprobante_ND", PrintVoucher && exchangeRateOperationNroUnico.HasValue && payData.ExchangeDifference > 0, 1),
-                    ("CXC_Comprobante_NC", PrintVoucher && exchangeRateOperationNroUnico.HasValue && payData.ExchangeDifference < 0, 2),
+                    ("CXC_Comprobante_ND", PrintVoucher && PrintExchangeRateDifferential && exchangeRateOperationNroUnico.HasValue && payData.ExchangeDifference > 0, 1),
+                    ("CXC_Comprobante_NC", PrintVoucher && PrintExchangeRateDifferential && exchangeRateOperationNroUnico.HasValue && payData.ExchangeDifference < 0, 2),
                 };
 
                 foreach (var (Name, PrintReport, Index) in reportsRequested)
@@ -387,7 +387,7 @@ namespace Cuentas_por_cobrar.ViewModel
                     else
                     {
                         CodVend = string.Empty;
-                        Vendor = new SAVENDEntity();
+                        Vendor = null;
                     }
                 }
                 else
@@ -397,7 +397,7 @@ namespace Cuentas_por_cobrar.ViewModel
             }
             else
             {
-                Vendor = new SAVENDEntity();
+                Vendor = null;
             }
         }
         public async Task SearchOperationTypeByCodOper()

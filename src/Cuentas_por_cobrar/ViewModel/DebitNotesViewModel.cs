@@ -285,7 +285,7 @@ namespace Cuentas_por_cobrar.ViewModel
         {
             if (string.IsNullOrEmpty(CodVend))
             {
-                Vendor = new SAVENDEntity();
+                Vendor = null;
                 return;
             }
             var (seller, success, message) = await _savendService.GetSellerByCodVend(CodVend);
@@ -298,7 +298,7 @@ namespace Cuentas_por_cobrar.ViewModel
             {
                 CodVend = string.Empty;
             }
-            Vendor = seller ?? new SAVENDEntity();
+            Vendor = seller;
         }
         public async Task SearchOperationTypeByCodOper()
         {

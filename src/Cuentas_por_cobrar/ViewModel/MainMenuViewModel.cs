@@ -525,6 +525,7 @@ namespace Cuentas_por_cobrar.ViewModel
                     documentName = "CXC_Comprobante_ND";
                     break;
                 case "20":
+                case "21":
                     documentName = "CXC_Comprobante_ND";
                     break;
                 case "31":
@@ -795,7 +796,10 @@ namespace Cuentas_por_cobrar.ViewModel
 
         public async Task SearchClients()
         {
-            var data = await _saclieService.GetAllClientsWithFilterAsync(Filter, OnlyWithBalance, _currentPageIndex * 30, 30);
+            var filter = Filter;
+            var data = await _saclieService.GetAllClientsWithFilterAsync(filter, OnlyWithBalance, _currentPageIndex * 30, 30);
+            if (filter != Filter)
+                return;
             var results = data.Clients;
             var recordsFound = data.TotalRecords;
             var success = data.Success;
@@ -835,7 +839,10 @@ namespace Cuentas_por_cobrar.ViewModel
                         startDate = startDate.AddMonths(-500);
                         break;
                 }
+                var client = SelectedClient;
                 var resultAccountState = await _saacxcService.GetAccountState(SelectedClient.CodClie, startDate, DateTime.Now);
+                if (client != SelectedClient)
+                    return;
                 var accountState = resultAccountState.accountState;
                 var success = resultAccountState.Success;
                 var errorMessage = resultAccountState.ErrorMessage;
@@ -868,7 +875,10 @@ namespace Cuentas_por_cobrar.ViewModel
         {
             if (SelectedClient != null)
             {
+                var client = SelectedClient;
                 var resultPendingDocuments = await _saacxcService.GetDocumentsPendingToPay(SelectedClient.CodClie);
+                if (client != SelectedClient)
+                    return;
                 var pendingDocuments = resultPendingDocuments.PendingDocuments;
                 var success = resultPendingDocuments.Success;
                 var errorMessage = resultPendingDocuments.ErrorMessage;
@@ -911,7 +921,10 @@ namespace Cuentas_por_cobrar.ViewModel
                         startDate = startDate.AddMonths(-500);
                         break;
                 }
+                var client = SelectedClient;
                 var resultPendingAdvances = await _saacxcService.GetAdvancesPendingToTake(SelectedClient.CodClie, startDate, DateTime.Now);
+                if (client != SelectedClient)
+                    return;
                 var pendingAdvances = resultPendingAdvances.PendingAdvances;
                 var success = resultPendingAdvances.Success;
                 var errorMessage = resultPendingAdvances.ErrorMessage;
@@ -934,7 +947,10 @@ namespace Cuentas_por_cobrar.ViewModel
         {
             if (SelectedClient != null)
             {
+                var client = SelectedClient;
                 var resultPriceRecalculation = await _saacxcService.GetPriceRecalculation(SelectedClient.CodClie);
+                if (client != SelectedClient)
+                    return;
                 var priceRecalculation = resultPriceRecalculation.PriceRecalculation;
                 var success = resultPriceRecalculation.Success;
                 var errorMessage = resultPriceRecalculation.ErrorMessage;

@@ -328,7 +328,8 @@ namespace Repository.SAACXCRepository
                 Document = "Recálculo de precios",
                 Factor = rate,
                 Monto = priceRecalculation.Amount,
-                MontoNeto = priceRecalculation.Amount
+                MontoNeto = priceRecalculation.Amount,
+                MontoMEx = priceRecalculation.Amount / rate
             };
             context.SAACXC.Add(debitNote);
             await context.SaveChangesAsync();
@@ -348,7 +349,7 @@ namespace Repository.SAACXCRepository
                 remaining -= raise;
             }
             debitNote.Saldo = remaining;
-            debitNote.SaldoMEx = debitNote.MontoMEx = remaining / rate;
+            debitNote.SaldoMEx = remaining / rate;
 
             var client = await FindClient(context, priceRecalculation.CodClie);
             client.Saldo += priceRecalculation.Amount;
@@ -427,10 +428,10 @@ namespace Repository.SAACXCRepository
 
         private static async Task<string> TakeCorrel(ApplicationDbContext context, string fieldName)
         {
-            var correl = await context.SACORRELSIS.FirstAsync(e => e.FieldName == fieldName);
-            var number = SACORRELSISRepository.SACORRELSISRepository.Format(correl.Prefijo, correl.ValueInt, correl.LenCorrel);
-            correl.ValueInt++;
-            return number;
+            await context.SACORRELSIS.Where(e => e.FieldName == fieldName)
+                .ExecuteUpdateAsync(s => s.SetProperty(e => e.ValueInt, e => e.ValueInt + 1));
+            var correl = await context.SACORRELSIS.AsNoTracking().FirstAsync(e => e.FieldName == fieldName);
+            return SACORRELSISRepository.SACORRELSISRepository.Format(correl.Prefijo, correl.ValueInt - 1, correl.LenCorrel);
         }
 
         private static SAACXCEntity NewDocument(string codSucu, string tipoCxc, CxCPayDto pay, decimal amount, decimal referentialAmount, decimal balance)

@@ -22,11 +22,12 @@ namespace Repository.SACORRELSISRepository
         public async Task<string> GetNextCorrel(string fieldName)
         {
             using var context = _contextFactory();
+            using var transaction = await context.Database.BeginTransactionAsync();
+            await context.SACORRELSIS.Where(e => e.FieldName == fieldName)
+                .ExecuteUpdateAsync(s => s.SetProperty(e => e.ValueInt, e => e.ValueInt + 1));
             var correl = await context.SACORRELSIS.FirstAsync(e => e.FieldName == fieldName);
-            var number = Format(correl.Prefijo, correl.ValueInt, correl.LenCorrel);
-            correl.ValueInt++;
-            await context.SaveChangesAsync();
-            return number;
+            await transaction.CommitAsync();
+            return Format(correl.Prefijo, correl.ValueInt - 1, correl.LenCorrel);
         }
 
         /// <summary>

@@ -89,7 +89,7 @@ public partial class CompleteInvoicesPayView : Window
         if (e.Key == Key.Enter)
         {
             var focusedElement = Keyboard.FocusedElement as FrameworkElement;
-            if (focusedElement.Name == "btnSearchPaymentInstrument")
+            if (focusedElement?.Name == "btnSearchPaymentInstrument")
             {
                 btnSearchPaymentInstrument.Command.Execute(null);
             }

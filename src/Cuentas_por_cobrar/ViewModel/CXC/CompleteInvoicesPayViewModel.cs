@@ -384,7 +384,10 @@ namespace Cuentas_por_cobrar.ViewModel
             (CXCConfiguratorEntity? cxcConfiguration, bool success, string errorMessage) = await _cxcConfiguratorService.GetCurrentConfiguration();
 
             if (!success)
+            {
+                MessageBox.Show($"Error al cargar la configuración: {errorMessage}", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
+            }
 
             if (cxcConfiguration == null)
             {
@@ -560,9 +563,9 @@ namespace Cuentas_por_cobrar.ViewModel
                 List<(string reportName, bool shouldPrint, int reportType)> reportsToPrint = new List<(string reportName, bool shouldPrint, int reportType)>
                 {
                     new("CXC_Comprobante_PAG", PrintVoucher, 2),                   
-                    new("CXC_Comprobante_ND", PrintVoucher && exchangeRateOperationNroUnico != null && payData.ExchangeDifference > 0, 3),
-                    new("CXC_Comprobante_NC", PrintVoucher && exchangeRateOperationNroUnico != null && payData.ExchangeDifference < 0, 4),
-                    new("CXC_Comprobante_ND", PrintVoucher && excessPaymentOperationNroUnico != null, 5),
+                    new("CXC_Comprobante_ND", PrintVoucher && PrintExchangeRateDifferential && exchangeRateOperationNroUnico != null && payData.ExchangeDifference > 0, 3),
+                    new("CXC_Comprobante_NC", PrintVoucher && PrintExchangeRateDifferential && exchangeRateOperationNroUnico != null && payData.ExchangeDifference < 0, 4),
+                    new("CXC_Comprobante_ND", PrintVoucher && PrintAdvancedPayment && excessPaymentOperationNroUnico != null, 5),
                 };
 
                 foreach ((string reportName, _, int reportType) in reportsToPrint.Where(e => e.shouldPrint).ToList())
@@ -687,7 +690,7 @@ namespace Cuentas_por_cobrar.ViewModel
                 if (seller == null)
                 {
                     CodVend = string.Empty;
-                    Vendor = new SAVENDEntity();
+                    Vendor = null;
                     return;
                 }
 
@@ -695,7 +698,7 @@ namespace Cuentas_por_cobrar.ViewModel
                 return;
             }
 
-            Vendor = new SAVENDEntity();
+            Vendor = null;
         }
         public async Task SearchOperationTypeByCodOper()
         {

@@ -107,8 +107,11 @@ namespace Cuentas_por_cobrar.ViewModel.Search
 
         private async Task<bool> SearchBankAccountsByFilter()
         {
+            var filter = Filter;
             var (bankAccounts, recordsFound, operationSuccessful, operationMessage) = await _sbctasService.
-                SearchBankAccountsByFilter(Filter, _currentPageIndex * 10, _iea);
+                SearchBankAccountsByFilter(filter, _currentPageIndex * 10, _iea);
+            if (filter != Filter)
+                return true;
 
             if (operationSuccessful)
             {

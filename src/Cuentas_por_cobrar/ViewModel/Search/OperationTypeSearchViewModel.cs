@@ -109,8 +109,11 @@ namespace Cuentas_por_cobrar.ViewModel.Search
 
         private async Task<bool> SearchOperationTypesByFilter()
         {
+            var filter = Filter;
             var (operationTypes, recordsFound, operationSuccessful, operationMessage) = await _saoperService.
-                SearchOperationTypesByFilter(Filter, _currentPageIndex * 10, _tipoOpe, _activo);
+                SearchOperationTypesByFilter(filter, _currentPageIndex * 10, _tipoOpe, _activo);
+            if (filter != Filter)
+                return true;
 
             if (operationSuccessful)
             {

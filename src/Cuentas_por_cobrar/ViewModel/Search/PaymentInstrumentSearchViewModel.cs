@@ -163,8 +163,11 @@ namespace Cuentas_por_cobrar.ViewModel.Search
 
         private async Task<bool> SearchPaymentInstrumentsByFilter()
         {
+            var filter = Filter;
             var (paymentInstruments,recordsFound,operationSuccessful,operationMessage) = await _satarjService.
-                SearchPaymentInstrumentsByFilter(Filter, _currentPageIndex * 10, SelectedPaymentTypeIndex != 0 ? SelectedPaymentTypeIndex - 1 : null);
+                SearchPaymentInstrumentsByFilter(filter, _currentPageIndex * 10, SelectedPaymentTypeIndex != 0 ? SelectedPaymentTypeIndex - 1 : null);
+            if (filter != Filter)
+                return true;
 
             if (operationSuccessful)
             {

@@ -138,7 +138,10 @@ namespace Cuentas_por_cobrar.ViewModel.Search
         #endregion
         public async Task SearchServicesWithFilter()
         {
-            var (sellers, recordsFound, operationSuccessful, operationMessage) = await _savendService.GetAllSellersWithFilterAsync(Filter, 0);
+            var filter = Filter;
+            var (sellers, recordsFound, operationSuccessful, operationMessage) = await _savendService.GetAllSellersWithFilterAsync(filter, 0);
+            if (filter != Filter)
+                return;
             if (!operationSuccessful)
             {
                 System.Windows.Forms.MessageBox.Show(operationMessage, "Ocurrió un problema", MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -63,7 +63,10 @@ namespace Cuentas_por_cobrar.ViewModel.Search
 
         public async void SearchWithholdings()
         {
-            var (withholdings, operationSuccessful, operationMessage) = await _sataxesService.GetAllWithFilter(FilterText, 1, 0);
+            var filterText = FilterText;
+            var (withholdings, operationSuccessful, operationMessage) = await _sataxesService.GetAllWithFilter(filterText, 1, 0);
+            if (filterText != FilterText)
+                return;
             if (operationSuccessful)
             {
                 Withholdings = new ObservableCollection<SATAXESEntity>(withholdings);
