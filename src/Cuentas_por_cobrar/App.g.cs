@@ -59,17 +59,17 @@ namespace Cuentas_por_cobrar {
         }
 
         private async void CustomOpenDialog_Handler(object sender, FastReport.Design.OpenSaveDialogEventArgs e) {
-            var requestReportNameVM = _scope.ResolveNamed<ViewModel.ReportsConfiguratorViewModel>("ReportsConfiguratorViewModel");
-            requestReportNameVM.Initialize();
+            var reportsConfiguratorVM = _scope.ResolveNamed<ViewModel.ReportsConfiguratorViewModel>("ReportsConfiguratorViewModel");
+            reportsConfiguratorVM.Initialize();
 
-            requestReportNameVM.OperationType = 1;
-            _navigationService.NavigateToDialog("ReportsConfiguratorView", requestReportNameVM);
+            reportsConfiguratorVM.OperationType = 1;
+            _navigationService.NavigateToDialog("ReportsConfiguratorView", reportsConfiguratorVM);
 
-            if (requestReportNameVM.OperationComplete)
+            if (reportsConfiguratorVM.OperationComplete)
             {
                 e.Cancel = false;
-                e.FileName = requestReportNameVM.SelectedReport.Name;
-                e.Data = requestReportNameVM.SelectedReport.Report;
+                e.FileName = reportsConfiguratorVM.SelectedReport.Name;
+                e.Data = reportsConfiguratorVM.SelectedReport.Report;
             }
             else
             {

@@ -385,16 +385,16 @@ namespace Cuentas_por_cobrar.ViewModel
 
         private async void ExecuteSearchOperationTypeCommand(object obj)
         {
-            var operationtypeSearchViewModel = _scope.ResolveNamed<OperationTypeSearchViewModel>("OperationTypeSearchViewModel");
-            var initialized = await operationtypeSearchViewModel.Initialize(9, 1);
+            var operationTypeSearchViewModel = _scope.ResolveNamed<OperationTypeSearchViewModel>("OperationTypeSearchViewModel");
+            var initialized = await operationTypeSearchViewModel.Initialize(9, 1);
 
             if (initialized)
             {
-                _navigationService.NavigateToDialog("OperationTypeSearchView", operationtypeSearchViewModel);
-                if (operationtypeSearchViewModel.OperationComplete)
+                _navigationService.NavigateToDialog("OperationTypeSearchView", operationTypeSearchViewModel);
+                if (operationTypeSearchViewModel.OperationComplete)
                 {
-                    CodOper = operationtypeSearchViewModel.SelectedOperationType.CodOper;
-                    OperationType = operationtypeSearchViewModel.SelectedOperationType;
+                    CodOper = operationTypeSearchViewModel.SelectedOperationType.CodOper;
+                    OperationType = operationTypeSearchViewModel.SelectedOperationType;
                 }
             }
         }
@@ -561,7 +561,7 @@ namespace Cuentas_por_cobrar.ViewModel
                         return;
                     }
 
-                    OperationPaymentInstrumentDto pac = new OperationPaymentInstrumentDto()
+                    OperationPaymentInstrumentDto paymentInstrument = new OperationPaymentInstrumentDto()
                     {
                         CodTarj = instrument.CodTarj,
                         TipoIns = (int)instrument.TipoIns,
@@ -573,9 +573,9 @@ namespace Cuentas_por_cobrar.ViewModel
                         MaxReferentialAmount = 10000000
                     };
 
-                    pac.Amount = TotalAmountToPay - TotalPaymentInstrumentsAmount;
+                    paymentInstrument.Amount = TotalAmountToPay - TotalPaymentInstrumentsAmount;
 
-                    PaymentInstruments.Add(pac);
+                    PaymentInstruments.Add(paymentInstrument);
                 }
             }
         }

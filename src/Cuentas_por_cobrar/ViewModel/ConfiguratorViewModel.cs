@@ -60,14 +60,14 @@ namespace Cuentas_por_cobrar.ViewModel
             _navigationService = navigationService;
 
             SearchAccountCommand = new ViewModelCommand(ExecuteSearchAccountCommand);
-            SaveConfigurationCommand = new ViewModelCommand(ExecuteSaveConfigurationCommand, CanExecuteSearchCompleteOperation);
+            SaveConfigurationCommand = new ViewModelCommand(ExecuteSaveConfigurationCommand, CanExecuteSaveConfigurationCommand);
             OpenReportBuilderCommand = new ViewModelCommand(ExecuteOpenReportBuilderCommand);
 
             LoadConfiguration();
         }
 
         #region métodos condición
-        private bool CanExecuteSearchCompleteOperation(object? obj)
+        private bool CanExecuteSaveConfigurationCommand(object? obj)
         {
             if (RegisterInBank && Account == null)
             {
@@ -132,14 +132,14 @@ namespace Cuentas_por_cobrar.ViewModel
                     
                     if(!string.IsNullOrEmpty(CodAccount))
                     {
-                        var (operationType, m_success, m_message) = await _sbctasService.SearchBankAccountByCodCta(CodAccount, 0);
-                        if (m_success)
+                        var (bankAccount, accountSuccess, accountMessage) = await _sbctasService.SearchBankAccountByCodCta(CodAccount, 0);
+                        if (accountSuccess)
                         {
-                            Account = operationType;
+                            Account = bankAccount;
                         }
                         else
                         {
-                            MessageBox.Show($"Error al cargar la cuenta bancaria: {m_message}", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                            MessageBox.Show($"Error al cargar la cuenta bancaria: {accountMessage}", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                         }
                     }
                 }

@@ -271,14 +271,14 @@ namespace Cuentas_por_cobrar.ViewModel
                     ("CXC_Comprobante_NC", PrintVoucher && PrintExchangeRateDifferential && exchangeRateOperationNroUnico.HasValue && payData.ExchangeDifference < 0, 2),
                 };
 
-                foreach (var (Name, PrintReport, Index) in reportsRequested)
+                foreach (var (name, printReport, index) in reportsRequested)
                 {
-                    if (!PrintReport)
+                    if (!printReport)
                     {
                         continue;
                     }
-                    var (report, m_success, m_message) = await _reportService.GetReportByName(Name);
-                    if (m_success)
+                    var (report, reportSuccess, reportMessage) = await _reportService.GetReportByName(name);
+                    if (reportSuccess)
                     {
                         if (report != null)
                         {
@@ -286,19 +286,19 @@ namespace Cuentas_por_cobrar.ViewModel
                             reportMaster.LoadFromString(report.Report);
                             reportMaster.Dictionary.Connections[0].ConnectionString = _databaseService.GetConnectionString();
 
-                            int? creditNote = Index == 0 ? creditNoteOperationNroUnico : exchangeRateOperationNroUnico;
-                            reportMaster.SetParameterValue("NroUnico", creditNote);
+                            int? nroUnico = index == 0 ? creditNoteOperationNroUnico : exchangeRateOperationNroUnico;
+                            reportMaster.SetParameterValue("NroUnico", nroUnico);
                             reportMaster.Prepare(true);
                         }
                         else
                         {
-                            MessageBox.Show($"Reporte {Name} no encontrado",
+                            MessageBox.Show($"Reporte {name} no encontrado",
                             "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                     }
                     else
                     {
-                        MessageBox.Show($"Error al cargar el reporte {Name}: {m_message}",
+                        MessageBox.Show($"Error al cargar el reporte {name}: {reportMessage}",
                         "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }

@@ -217,8 +217,8 @@ namespace Cuentas_por_cobrar.ViewModel
 
                 if (PrintVoucher)
                 {
-                    var (report, m_success, m_message) = await _reportService.GetReportByName("CXC_Comprobante_ND");
-                    if (m_success && report != null)
+                    var (report, reportSuccess, reportMessage) = await _reportService.GetReportByName("CXC_Comprobante_ND");
+                    if (reportSuccess && report != null)
                     {
                         Report fastReport = new() { FileName = report.Name };
                         fastReport.LoadFromString(report.Report);
@@ -229,7 +229,7 @@ namespace Cuentas_por_cobrar.ViewModel
                     }
                     else
                     {
-                        MessageBox.Show($"Error al cargar el reporte CXC_Comprobante_ND: {(m_success ? "no encontrado" : m_message)}", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show($"Error al cargar el reporte CXC_Comprobante_ND: {(reportSuccess ? "no encontrado" : reportMessage)}", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
 

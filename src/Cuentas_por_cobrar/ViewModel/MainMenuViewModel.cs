@@ -95,7 +95,7 @@ namespace Cuentas_por_cobrar.ViewModel
                 {
                     LoadClientAccountState();
                     LoadPendingDocuments();
-                    LoadnPendingAdvances();
+                    LoadPendingAdvances();
                     LoadPriceRecalculation();
                 }
             }
@@ -263,7 +263,7 @@ namespace Cuentas_por_cobrar.ViewModel
             {
                 _pendingAdvancesDatesFilterValueIndex = value;
                 OnPropertyChanged(nameof(PendingAdvancesDatesFilterValueIndex));
-                LoadnPendingAdvances();
+                LoadPendingAdvances();
             }
         }
 
@@ -611,9 +611,9 @@ namespace Cuentas_por_cobrar.ViewModel
                 {
                     if (_navigationService.NavigateToDialog("PendingDocumentsView", viewModel) ?? false)
                     {
-                        var documentCode = SelectedClient.CodClie;
+                        var clientCode = SelectedClient.CodClie;
                         await SearchClients();
-                        SelectedClient = Clients.FirstOrDefault(e => e.CodClie == documentCode);
+                        SelectedClient = Clients.FirstOrDefault(e => e.CodClie == clientCode);
                         SelectedClientIndex = Clients.IndexOf(SelectedClient);
                     }
                 }
@@ -633,9 +633,9 @@ namespace Cuentas_por_cobrar.ViewModel
 
             if (_navigationService.NavigateToDialog("DebitNotesView", viewModel) ?? false)
             {
-                var documentCode = SelectedClient.CodClie;
+                var clientCode = SelectedClient.CodClie;
                 await SearchClients();
-                SelectedClient = Clients.FirstOrDefault(e => e.CodClie == documentCode);
+                SelectedClient = Clients.FirstOrDefault(e => e.CodClie == clientCode);
                 SelectedClientIndex = Clients.IndexOf(SelectedClient);
             }
         }
@@ -649,9 +649,9 @@ namespace Cuentas_por_cobrar.ViewModel
             
             if (_navigationService.NavigateToDialog("DebitNotesView", viewModel) ?? false)
             {
-                var documentCode = SelectedClient.CodClie;
+                var clientCode = SelectedClient.CodClie;
                 await SearchClients();
-                SelectedClient = Clients.FirstOrDefault(e => e.CodClie == documentCode);
+                SelectedClient = Clients.FirstOrDefault(e => e.CodClie == clientCode);
                 SelectedClientIndex = Clients.IndexOf(SelectedClient);
             }
         }
@@ -668,9 +668,9 @@ namespace Cuentas_por_cobrar.ViewModel
                 {
                     if (_navigationService.NavigateToDialog("PendingDocumentsView",viewModel) ?? false)
                     {
-                        var documentCode = SelectedClient.CodClie;
+                        var clientCode = SelectedClient.CodClie;
                         await SearchClients();
-                        SelectedClient = Clients.FirstOrDefault(e => e.CodClie == documentCode);
+                        SelectedClient = Clients.FirstOrDefault(e => e.CodClie == clientCode);
                         SelectedClientIndex = Clients.IndexOf(SelectedClient);
                     }
                 }
@@ -691,9 +691,9 @@ namespace Cuentas_por_cobrar.ViewModel
             viewModel.ActualExchangeRate = await _saconfService.GetCurrentExchangedRate();
             if (_navigationService.NavigateToDialog("CompleteAdvancePayView", viewModel) ?? false)
             {
-                var documentCode = SelectedClient.CodClie;
+                var clientCode = SelectedClient.CodClie;
                 await SearchClients();
-                SelectedClient = Clients.FirstOrDefault(e => e.CodClie == documentCode);
+                SelectedClient = Clients.FirstOrDefault(e => e.CodClie == clientCode);
                 SelectedClientIndex = Clients.IndexOf(SelectedClient);
             }
         }
@@ -775,9 +775,9 @@ namespace Cuentas_por_cobrar.ViewModel
                     MessageBox.Show("Error al cargar el reporte: " + errorReport, "ERROR", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
 
                 }
-                var documentCode = SelectedClient.CodClie;
+                var clientCode = SelectedClient.CodClie;
                 await SearchClients();
-                SelectedClient = Clients.FirstOrDefault(e => e.CodClie == documentCode);
+                SelectedClient = Clients.FirstOrDefault(e => e.CodClie == clientCode);
                 SelectedClientIndex = Clients.IndexOf(SelectedClient);
             }
             else
@@ -898,7 +898,7 @@ namespace Cuentas_por_cobrar.ViewModel
             }
         }
 
-        public async void LoadnPendingAdvances()
+        public async void LoadPendingAdvances()
         {
             if (SelectedClient != null)
             {

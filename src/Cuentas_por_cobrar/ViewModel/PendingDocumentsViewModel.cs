@@ -350,10 +350,10 @@ namespace Cuentas_por_cobrar.ViewModel
         /// Triggers the withholding view and shows it in order to enably the user to configure the
         /// whole withholding proccess.
         /// </summary>
-        /// <param name="nrounico"></param>
-        private void WithholdingAmountChanged(int nrounico)
+        /// <param name="nroUnico"></param>
+        private void WithholdingAmountChanged(int nroUnico)
         {
-            var invoice = _invoicesToPay.FirstOrDefault(e => e.NroUnico == nrounico);
+            var invoice = _invoicesToPay.FirstOrDefault(e => e.NroUnico == nroUnico);
 
             var taxBase = invoice.BaseImpoServicios > decimal.Zero ? invoice.BaseImpoServicios : invoice.BaseImpo;
 

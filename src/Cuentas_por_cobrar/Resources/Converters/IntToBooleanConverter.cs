@@ -8,9 +8,9 @@ namespace Cuentas_por_cobrar.Resources.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if(value is short Value)
+            if(value is short shortValue)
             {
-                return Value != 0;
+                return shortValue != 0;
             }
             return false;
         }

@@ -44,7 +44,7 @@ namespace Cuentas_por_cobrar.View.Search
         {
             var viewModel = (ViewModel.Search.SellerFinderViewModel)this.DataContext;
             timerSearch.Stop();
-            await viewModel.SearchServicesWithFilter();
+            await viewModel.SearchSellersWithFilter();
         }
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)

@@ -67,8 +67,8 @@ namespace Cuentas_por_cobrar.ViewModel.Search
         {
             _savendService = savendService;
             NextPageCommand = new ViewModelCommand(ExecuteNextPageCommand,CanExecuteNextPageCommand);
-            PrevPageCommand = new ViewModelCommand(ExecutePrevPageCommandAsync, CanExecutePrevPageCommand);
-            SearchServicesWithFilter();
+            PrevPageCommand = new ViewModelCommand(ExecutePrevPageCommand, CanExecutePrevPageCommand);
+            SearchSellersWithFilter();
 
         }
         #region Commands Methods
@@ -98,9 +98,9 @@ namespace Cuentas_por_cobrar.ViewModel.Search
         {
 
             _actualPageIndex++;
-            int pageIndex = _actualPageIndex * 30;
+            int skip = _actualPageIndex * 30;
 
-            var (sellers, recordsFound, operationSuccessful, operationMessage) = await _savendService.GetAllSellersWithFilterAsync(Filter, pageIndex);
+            var (sellers, recordsFound, operationSuccessful, operationMessage) = await _savendService.GetAllSellersWithFilterAsync(Filter, skip);
 
             if (!operationSuccessful)
             {
@@ -115,12 +115,11 @@ namespace Cuentas_por_cobrar.ViewModel.Search
 
 
         }
-        private async void ExecutePrevPageCommandAsync(object obj)
+        private async void ExecutePrevPageCommand(object obj)
         {
-            //pageIndex indica _recordsFoundSkip, no la página actual
             _actualPageIndex--;
-            int pageIndex = _actualPageIndex * 30;
-            var (sellers, recordsFound, operationSuccessful, operationMessage) = await _savendService.GetAllSellersWithFilterAsync(Filter, pageIndex);
+            int skip = _actualPageIndex * 30;
+            var (sellers, recordsFound, operationSuccessful, operationMessage) = await _savendService.GetAllSellersWithFilterAsync(Filter, skip);
 
             if (!operationSuccessful)
             {
@@ -136,7 +135,7 @@ namespace Cuentas_por_cobrar.ViewModel.Search
 
         }
         #endregion
-        public async Task SearchServicesWithFilter()
+        public async Task SearchSellersWithFilter()
         {
             var filter = Filter;
             var (sellers, recordsFound, operationSuccessful, operationMessage) = await _savendService.GetAllSellersWithFilterAsync(filter, 0);
