@@ -10,11 +10,6 @@ namespace Cuentas_por_cobrar.View
             InitializeComponent();
         }
 
-        private void Window_Loaded(object sender, RoutedEventArgs e)
-        {
-
-        }
-
         private void btnAccept_Click(object sender, RoutedEventArgs e)
         {
             ((NotesViewModel)DataContext).OperationComplete = true;

@@ -564,10 +564,10 @@ namespace Cuentas_por_cobrar.ViewModel
                     OperationPaymentInstrumentDto paymentInstrument = new OperationPaymentInstrumentDto()
                     {
                         CodTarj = instrument.CodTarj,
-                        TipoIns = (int)instrument.TipoIns,
+                        TipoIns = instrument.TipoIns,
                         Descrip = instrument.Descrip,
                         Clase = instrument.Clase,
-                        RefereLenght = (int)instrument.Minimo,
+                        RefereLenght = instrument.Minimo,
                         OriginalExchangeRate = instrument.Monto,
                         ExchangeRate = instrument.Monto > 1 ? instrument.Monto : ActualExchangeRate,
                         MaxReferentialAmount = 10000000

@@ -84,7 +84,6 @@ namespace Cuentas_por_cobrar.ViewModel
             if (await viewModel.Initialize())
             {
                 _navigationService.NavigateToDialog("ReportsConfiguratorView", viewModel);
-                var completeOperation = viewModel.OperationComplete;
             }
         }
         private async void ExecuteSaveConfigurationCommand(object? obj)

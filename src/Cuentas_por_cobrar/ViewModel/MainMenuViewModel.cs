@@ -685,7 +685,6 @@ namespace Cuentas_por_cobrar.ViewModel
 
         private async void ExecuteRegisterAdvancesCommand(object obj)
         {
-            await _saconfService.GetCurrentExchangedRate();
             var viewModel = (CompleteAdvancePayViewModel)_scope.ResolveNamed<object>("CompleteAdvancePayViewModel");
             await viewModel.Initialize(SelectedClient.CodClie);
             viewModel.ActualExchangeRate = await _saconfService.GetCurrentExchangedRate();

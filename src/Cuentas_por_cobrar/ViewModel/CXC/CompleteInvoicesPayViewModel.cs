@@ -636,9 +636,9 @@ namespace Cuentas_por_cobrar.ViewModel
                             OperationPaymentInstrumentDto newPaymentInstrument = new OperationPaymentInstrumentDto
                             {
                                 CodTarj = selectedPaymentInstrument.CodTarj,
-                                TipoIns = (int)selectedPaymentInstrument.TipoIns,
+                                TipoIns = selectedPaymentInstrument.TipoIns,
                                 Descrip = selectedPaymentInstrument.Descrip,
-                                RefereLenght = (int)selectedPaymentInstrument.Minimo,
+                                RefereLenght = selectedPaymentInstrument.Minimo,
                                 OriginalExchangeRate = paymentInSelectedCurrencyBalance / paymentInReferentialBalance,
                                 ExchangeRate = ActualExchangeRate,
                                 MaxReferentialAmount = paymentInReferentialBalance,
@@ -656,15 +656,15 @@ namespace Cuentas_por_cobrar.ViewModel
                         OperationPaymentInstrumentDto paymentInstrument = new OperationPaymentInstrumentDto
                         {
                             CodTarj = selectedPaymentInstrument.CodTarj,
-                            TipoIns = (int)selectedPaymentInstrument.TipoIns,
+                            TipoIns = selectedPaymentInstrument.TipoIns,
                             Descrip = selectedPaymentInstrument.Descrip,
                             Clase = selectedPaymentInstrument.Clase,
-                            RefereLenght = (int)selectedPaymentInstrument.Minimo,
+                            RefereLenght = selectedPaymentInstrument.Minimo,
                             OriginalExchangeRate = selectedPaymentInstrument.Monto,
                             ExchangeRate = selectedPaymentInstrument.Monto > 1 ?
                                            selectedPaymentInstrument.Monto :
                                            ActualExchangeRate,
-                            MaxReferentialAmount = new decimal(10000000),
+                            MaxReferentialAmount = 10000000,
                             Amount = TotalAmountToPay - TotalPaymentInstrumentsAmount
                         };
 
@@ -715,7 +715,7 @@ namespace Cuentas_por_cobrar.ViewModel
                 if (operationType == null)
                 {
                     CodOper = string.Empty;
-                    OperationType = null; ;
+                    OperationType = null;
                     return;
                 }
 
@@ -740,7 +740,7 @@ namespace Cuentas_por_cobrar.ViewModel
                 if (sbctasEntity == null)
                 {
                     CodCta = string.Empty;
-                    BankAccount = null; ;
+                    BankAccount = null;
                     return;
                 }
 
