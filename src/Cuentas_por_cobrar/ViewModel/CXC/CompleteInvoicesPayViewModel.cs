@@ -511,11 +511,11 @@ namespace Cuentas_por_cobrar.ViewModel
             _canPressCompleteButton = false;
             if (PaymentInstruments != null)
             {
-                OperationPaymentInstrumentDto? paymentInstrumentSearch = PaymentInstruments.Where(e => e.RefereLenght > 0)
+                OperationPaymentInstrumentDto? paymentInstrumentWithWrongReference = PaymentInstruments.Where(e => e.RefereLenght > 0)
                                                                                                     .FirstOrDefault(e => (e.Refere ?? "").Length < e.RefereLenght);
-                if (paymentInstrumentSearch != null)
+                if (paymentInstrumentWithWrongReference != null)
                 {
-                    System.Windows.Forms.MessageBox.Show($"El instrumento de pago {paymentInstrumentSearch.Descrip} requiere una referencia de {paymentInstrumentSearch.RefereLenght} caracteres.",
+                    System.Windows.Forms.MessageBox.Show($"El instrumento de pago {paymentInstrumentWithWrongReference.Descrip} requiere una referencia de {paymentInstrumentWithWrongReference.RefereLenght} caracteres.",
                                                         "Referencia requerida", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     _canPressCompleteButton = true;
                     return;
